@@ -59,6 +59,11 @@ public class PlayerVitals : MonoBehaviour
 
         currentHealth -= damage * (1 - Singleton<PlayerArmour>.Instance.TotalProtection / 100);
 
+        if (OnTakeHealthDamage != null)
+        {
+            OnTakeHealthDamage();
+        }
+
         Debug.Log(damage * (1 - Singleton<PlayerArmour>.Instance.TotalProtection / 100));
 
         if (currentHealth <= 0)

@@ -75,7 +75,7 @@ namespace Survival.Player
                 {
                     InventoryItems[_prev] = null;
                     InventoryItems[_next] = item;
-                    OnItemChanged(0, _next);
+                    OnItemChanged(_prev, _next);
                 }
                 else
                 {
@@ -104,6 +104,7 @@ namespace Survival.Player
                 if (item.Model != null)
                 {
                     InventoryItems[_ID] = null;
+                    OnItemChanged(0, _ID);
 
                     item.Model.SetActive(true);
 

@@ -145,7 +145,9 @@ namespace Survival.Player
         }
         public void OnMaxFPSSliderValueChanged()
         {
-  
+            PlayerConfiguration pConfiguration = GetComponent<PlayerConfiguration>();
+            pConfiguration.Configuration[2].value = Singleton<UIManager>.Instance.GetMaximumFPSSlider().value;
+            pConfiguration.SetConfigProperties();
         }
         // for health bar in HUD
         public void UpdateHealthBar()
