@@ -156,7 +156,8 @@ public static class Host
                 if (dropped) Console.WriteLine($"{dropped.name} shown {dropped.Model.activeSelf} at {dropped.Model.transform.position} vy {dropped.Model.GetComponent<Rigidbody>().velocity.y}");
                 break;
             case "hover":
-                if (Singleton<InventoryUI>.Instance.InventorySlots[n].item) playerUI.DisplayItemDescription(Singleton<InventoryUI>.Instance.InventorySlots[n].item, new Vector2(0, 0));
+                Item shown = Singleton<InventoryUI>.Instance.InventorySlots[n].item;
+                if (shown) playerUI.DisplayItemDescription(shown, new Vector2(0, 0));
                 break;
             case "unhover":
                 playerUI.RemoveItemDescription();
@@ -191,7 +192,7 @@ public static class Host
         GameObject[] menus = { ui.GetPauseMenu(), ui.GetInventoryMenu(), ui.GetVideoSettingsMenu(), ui.GetAudioSettingsMenu(), ui.GetControlsMenu() };
         Item[] items = Local.GetComponent<PlayerInventory>().InventoryItems;
         GameObject box = (GameObject)typeof(PlayerUI).GetField("ItemDescription", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Local.GetComponent<PlayerUI>());
-        string description = box ? string.Join(": ", box.transform.GetChild(0).GetComponentInChildren<TMP_Text>().text, box.transform.GetChild(0).GetChild(1).GetComponent<TMP_Text>().text) : "";
+        string description = box ? string.Join(": ", new[] { "ItemName", "Description" }.Select(t => box.transform.GetChild(0).Find(t).GetComponent<TMP_Text>().text)) : "";
         return $"pos {Local.transform.position} yaw {Math.Atan2(forward.x, forward.z) * 180 / Math.PI:0.#} pitch {Math.Asin(-look.y) * 180 / Math.PI:0.#} health {vitals.currentHealth:0.##} hunger {vitals.currentHunger:0.##} dead {vitals.IsDead}"
             + $" bars {ui.GetHealthBar().fillAmount:0.###}/{ui.GetHungerBar().fillAmount:0.###} overlay {(ui.GetScreenOverlay() ? ui.GetScreenOverlay().color.a.ToString("0.##") : "gone")}"
             + $" menus [{string.Join(",", menus.Where(m => m.activeSelf).Select(m => m.name))}] cursor {Cursor.visible} {Cursor.lockState} locked {Local.GetComponent<PlayerState>().IsLocked}"

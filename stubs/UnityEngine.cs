@@ -468,7 +468,8 @@ namespace UnityEngine
         // a fresh scene
         public static void Clear()
         {
-            Components.ForEach(c => Object.Destroy(c.gameObject));
+            foreach (GameObject g in Components.Select(c => c.gameObject).Distinct().ToArray())
+                Object.Destroy(g);
             Components.Clear();
             Routines.Clear();
             Input.Held.Clear();
