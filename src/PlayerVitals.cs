@@ -39,7 +39,7 @@ public class PlayerVitals : MonoBehaviour
     {
         DamageHunger(0.5f * Time.deltaTime);
 
-        if (Input.GetKey(KeyCode.K)) 
+        if (Input.GetKey(KeyCode.K) && !IsDead && GetComponent<PlayerBase>().photonView.isMine) 
         {         
             Die();
         }
@@ -102,7 +102,7 @@ public class PlayerVitals : MonoBehaviour
 
         for (int i = 0; i < ActiveComponents.Length; i++)
         {
-            ActiveComponents[i].enabled = ActiveComponents[i] ? true : false;
+            ActiveComponents[i].enabled = WasEnabled[i];
         }
 
         Collider Col = GetComponentInChildren<Collider>();

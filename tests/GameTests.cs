@@ -68,6 +68,7 @@ public class GameTests
     [Fact]
     public void DeathIgnoresDamageAndRespawnsAfterThreeSeconds()
     {
+        Host.Local.GetComponent<PlayerShoot>().enabled = false;
         Run("K", "hit 50");
         Assert.True(Vitals.IsDead);
         Assert.Equal(100f, Vitals.currentHealth);
@@ -77,6 +78,7 @@ public class GameTests
         Run("wait 0.1");
         Assert.False(Vitals.IsDead);
         Assert.Equal(5f, Math.Abs(Host.Local.transform.position.z));
+        Assert.True(Host.Local.GetComponent<PlayerMovement>().enabled && !Host.Local.GetComponent<PlayerShoot>().enabled);
         Run("hit 100");
         Assert.True(Vitals.IsDead);
     }

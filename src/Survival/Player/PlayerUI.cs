@@ -60,7 +60,8 @@ namespace Survival.Player
             if (Input.GetButtonDown("Cancel"))
             {
                 if (Interface.GetPauseMenu().activeSelf || Interface.GetVideoSettingsMenu().activeInHierarchy
-                    || Interface.GetAudioSettingsMenu().activeInHierarchy || Interface.GetControlsMenu().activeInHierarchy)
+                    || Interface.GetAudioSettingsMenu().activeInHierarchy || Interface.GetControlsMenu().activeInHierarchy
+                    || Interface.GetInventoryMenu().activeSelf)
                 {
                     CloseAllUI();
                 }
@@ -164,7 +165,7 @@ namespace Survival.Player
             }
             float hBarCalc = pVitals.currentHealth / pVitals.MaxHealth;         
             Interface.GetHealthBar().fillAmount = hBarCalc;       
-            Mathf.Clamp(pVitals.currentHealth, 0, pVitals.MaxHealth); // clamp value
+            pVitals.currentHealth = Mathf.Clamp(pVitals.currentHealth, 0, pVitals.MaxHealth); // clamp value
         }
         public void UpdateHungerBar()
         {
