@@ -4,7 +4,7 @@ namespace Survival.Player
 {
     public class PlayerMovement : Photon.MonoBehaviour
     {
-        Rigidbody Rigidbdy;
+        Rigidbody Rigidbody;
         // more serialisation of player data
         Vector3 SelfPosition;
         Quaternion SelfRotation;
@@ -36,7 +36,7 @@ namespace Survival.Player
             // return if we don't own the photonview - used for each player client
             if (!photonView.isMine) return;
 
-            Rigidbdy = GetComponent<Rigidbody>();
+            Rigidbody = GetComponent<Rigidbody>();
             MainCamera.gameObject.SetActive(true);
         }
 
@@ -130,7 +130,7 @@ namespace Survival.Player
 
             if (Input.GetButtonDown("Jump") && IsGrounded())
             {
-                Rigidbdy.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
+                Rigidbody.AddForce(Vector3.up * JumpForce, ForceMode.Impulse);
             }
         }
     }
