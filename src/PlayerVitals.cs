@@ -96,9 +96,8 @@ public class PlayerVitals : MonoBehaviour
         IsDead = false;
 
         // reset stats
-        PlayerVitals playerVitals = GetComponent<PlayerVitals>();
-        playerVitals.currentHealth = playerVitals.MaxHealth;
-        playerVitals.currentHunger = playerVitals.MaxHunger;
+        currentHealth = MaxHealth;
+        currentHunger = MaxHunger;
 
         for (int i = 0; i < ActiveComponents.Length; i++)
         {
@@ -120,8 +119,7 @@ public class PlayerVitals : MonoBehaviour
         ResetPlayer();
         // when respawning, new vector, died, and set new position...
 
-        Vector3 SpawnDefault = Singleton<GameManager>.Instance.GetSpawnPosition();
-        transform.position = SpawnDefault;
+        transform.position = Singleton<GameManager>.Instance.GetSpawnPosition();
         transform.rotation = Quaternion.identity;
     }
 

@@ -144,7 +144,7 @@ namespace Survival.Management
         public bool IsUI()
         {
             return GetChatBox().isFocused || (GetPauseMenu().activeInHierarchy) || (GetInventoryMenu().activeInHierarchy) 
-                || GetVideoSettingsMenu().activeInHierarchy || GetAudioSettingsMenu().activeInHierarchy || GetControlsMenu().activeInHierarchy ? true : false;
+                || GetVideoSettingsMenu().activeInHierarchy || GetAudioSettingsMenu().activeInHierarchy || GetControlsMenu().activeInHierarchy;
         }
         public void ChangeState(GameObject UIObject, bool State)
         {

@@ -166,7 +166,7 @@ public class FPSDisplay : MonoBehaviour
         style.alignment = TextAnchor.UpperLeft;
         style.fontSize = h * 2 / 100;
         style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
-        string text2 = string.Format($"FPS Locked: " + GetComponent<Survival.Player.PlayerConfiguration>().Configuration[2].value);
+        string text2 = "FPS Locked: " + GetComponent<Survival.Player.PlayerConfiguration>().Configuration[2].value;
         GUI.Label(rect2, text2, style);
 
     }

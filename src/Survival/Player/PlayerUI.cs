@@ -27,7 +27,7 @@ namespace Survival.Player
             StartCoroutine(ScreenFadeIn());
 
             // disables chat box on start
-            Interface.ChangeState(Interface.GetChatPanelParent().gameObject, false);
+            Interface.ChangeState(Interface.GetChatPanelParent(), false);
         }
 
         void Update()
@@ -163,8 +163,7 @@ namespace Survival.Player
             {
                 pVitals.currentHealth = pVitals.MaxHealth;
             }
-            float hBarCalc = pVitals.currentHealth / pVitals.MaxHealth;         
-            Interface.GetHealthBar().fillAmount = hBarCalc;       
+            Interface.GetHealthBar().fillAmount = pVitals.currentHealth / pVitals.MaxHealth;
             pVitals.currentHealth = Mathf.Clamp(pVitals.currentHealth, 0, pVitals.MaxHealth); // clamp value
         }
         public void UpdateHungerBar()
@@ -184,8 +183,7 @@ namespace Survival.Player
             {
                 pVitals.currentHunger = pVitals.MaxHunger;
             }
-            float hungerBarCalc = pVitals.currentHunger / pVitals.MaxHunger;
-            Interface.GetHungerBar().fillAmount = hungerBarCalc;       
+            Interface.GetHungerBar().fillAmount = pVitals.currentHunger / pVitals.MaxHunger;
         }
 
         // chatbox system
@@ -195,12 +193,12 @@ namespace Survival.Player
 
             if (MessageTimer > 0)
             {
-                Interface.ChangeState(Interface.GetChatPanelParent().gameObject, true);
+                Interface.ChangeState(Interface.GetChatPanelParent(), true);
             }
             if (MessageTimer <= 0)
             {
                 MessageTimer = 0f;
-                Interface.ChangeState(Interface.GetChatPanelParent().gameObject, false);
+                Interface.ChangeState(Interface.GetChatPanelParent(), false);
             }
         }
 
@@ -224,8 +222,8 @@ namespace Survival.Player
                 }
 
             }
-            ItemDescription.transform.GetChild(0).transform.Find("ItemName").GetComponent<TMP_Text>().text = item.name;
-            ItemDescription.transform.GetChild(0).transform.Find("Description").GetComponent<TMP_Text>().text = item.Description;
+            ItemDescription.transform.GetChild(0).Find("ItemName").GetComponent<TMP_Text>().text = item.name;
+            ItemDescription.transform.GetChild(0).Find("Description").GetComponent<TMP_Text>().text = item.Description;
         }
         // remove panel
         public void RemoveItemDescription()
